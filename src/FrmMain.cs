@@ -1,0 +1,303 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace RWK151Tool
+{
+    /// <summary>
+    /// 主窗体
+    /// </summary>
+    public class FrmMain : Form
+    {
+        public FrmMain()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Sets the localised caption for known node names; only the three top-level groups get an
+        /// icon, and their indices follow the image list order (0 commconfig, 1 capanalyse, 2
+        /// samplezero).
+        /// </summary>
+        private void setTreeViewName(TreeNode tn)
+        {
+            string sNodeName = tn.Name;
+            switch (sNodeName)
+            {
+                case "channel":
+                    {
+                        tn.Text = LanguageStore.getName(11);
+                        tn.ImageIndex = 0;
+                    }
+                    break;
+                case "setting":
+                    {
+                        tn.Text = LanguageStore.getName(12);
+                        tn.ImageIndex = 1;
+                    }
+                    break;
+                case "monitor":
+                    {
+                        tn.Text = LanguageStore.getName(13);
+                        tn.ImageIndex = 2;
+                    }
+                    break;
+                case "nodeConfigCommu":
+                    tn.Text = LanguageStore.getName(14);
+                    break;
+                case "nodeOpenCommu":
+                    tn.Text = LanguageStore.getName(15);
+                    break;
+                case "nodeCloseCommu":
+                    tn.Text = LanguageStore.getName(16);
+                    break;
+                case "nodeBaseConfig":
+                    tn.Text = LanguageStore.getName(17);
+                    break;
+                case "nodeSignalConfig":
+                    tn.Text = LanguageStore.getName(18);
+                    break;
+                case "nodeMeterConfig":
+                    tn.Text = LanguageStore.getName(19);
+                    break;
+                case "nodeControlConfig":
+                    tn.Text = LanguageStore.getName(20);
+                    break;
+                case "nodeViewBase":
+                    tn.Text = LanguageStore.getName(21);
+                    break;
+                case "nodeViewPacket":
+                    tn.Text = LanguageStore.getName(22);
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        #region Form Event funcion
+        /// <summary>
+        /// Captions are set at load time from LanguageStore, so the designer texts are replaced
+        /// before the window is first shown.
+        /// </summary>
+        private void FrmMain_Load(object sender, EventArgs e)
+        {
+            // Change Text
+            this.Text = LanguageStore.getName(10);
+
+            // change TreeView text
+            foreach (TreeNode tn in tvMain.Nodes)
+            {
+                setTreeViewName(tn);
+                // Only two levels are relabelled; any deeper node keeps its designer text.
+                foreach (TreeNode tn2 in tn.Nodes)
+                {
+                    setTreeViewName(tn2);
+                }
+            }
+            // Expand
+            tvMain.ExpandAll();
+
+        }
+
+        private void FrmMain_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            // Closing the main window ends the whole application, including any other open
+            // top-level forms.
+            Application.Exit();
+        }
+        #endregion
+
+        #region Control event funcion
+        private void tvMain_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
+        {
+            // Only leaf children act on a double-click; the top-level group nodes and any node
+            // that still has children just expand or collapse.
+            if (e.Node.Parent != null && e.Node.Nodes.Count == 0)
+            {
+                // CONFIG COMMU
+                if (e.Node.Name == "nodeConfigCommu")
+                {
+                    ApplicationData.showForm((int)ApplicationData.FormType.ConfigFom);
+                }
+                // OPEN COMMU
+                else if (e.Node.Name == "nodeOpenCommu")
+                {
+                    if (ApplicationData.commuStatus.openCommu())
+                    {
+                        // These three protocol-state assignments run only after openCommu()
+                        // reports success, so a failed open leaves the protocol state unchanged.
+                        ApplicationData.commuStatus.ProtocolProcess.TaskStep = 1;
+                        ApplicationData.commuStatus.ProtocolProcess.CallTask = 4;
+                        ApplicationData.commuStatus.ProtocolProcess.Inited = 0;
+                        MessageBox.Show(LanguageStore.getName(23), "Success", MessageBoxButtons.OK);
+                    }
+                    else
+                    {
+                        MessageBox.Show(LanguageStore.getName(24), "Error", MessageBoxButtons.OK);
+                    }
+                }
+                // CLOSE COMMU
+                else if (e.Node.Name == "nodeCloseCommu")
+                {
+                    // Closing is attempted only while connected, so double-clicking close on an
+                    // idle link shows no message at all.
+                    if (ApplicationData.commuStatus.IsConnected)
+                    {
+                        if (ApplicationData.commuStatus.closeCommu())
+                        {
+                            MessageBox.Show(LanguageStore.getName(25), "Success", MessageBoxButtons.OK);
+                        }
+                        else
+                        {
+                            MessageBox.Show(LanguageStore.getName(26), "Error", MessageBoxButtons.OK);
+                        }
+                    }
+                }
+                else
+                {
+                    // Every other leaf goes to the embedded pages; its node name doubles as the
+                    // child form's Name and the panel's lookup key.
+                    ShowForm(e.Node.Name);
+                }
+            }
+        }
+        #endregion
+
+        private void ShowForm(string strFormName)
+        {
+            Form frmSub = GetForm(strFormName);
+            // BringToFront puts this page on top of the other filled, docked pages that share the
+            // panel.
+            frmSub.BringToFront();
+            frmSub.Show();
+        }
+
+        private Form GetForm(string strFormName)
+        {
+            // Check form list
+            var frmlist = pnlCentral.Controls;
+            // Pages are kept in the panel and reused, so each node opens at most one instance and
+            // its state survives switching between pages.
+            if (frmlist.ContainsKey(strFormName))
+                return frmlist[strFormName] as Form;
+            // create form
+            Form frmSub = null;
+            if (strFormName == "nodeBaseConfig")
+            {
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.BaseSetFom);
+            }
+            else if (strFormName == "nodeSignalConfig")
+            {
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.SignalCaliFom);
+            }
+            else if (strFormName == "nodeMeterConfig")
+            {
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.MeterCaliFom);
+            }
+            else if (strFormName == "nodeControlConfig")
+            {
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.CtrlCaliFom);
+            }
+            else if (strFormName == "nodeViewBase")
+            {
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.BaseViewFom);
+            }
+            else if (strFormName == "nodeViewPacket")
+            {
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.PackDataFom);
+            }
+            else
+            {
+                // A node name with no matching page falls back to a login form, which is then
+                // cached under that name like any other page.
+                frmSub = new FrmLogin();
+            }
+            // The Name must match the node name, or the ContainsKey lookup above never finds the
+            // page and a new one is added on every double-click.
+            frmSub.Name = strFormName;
+            // A Form must stop being top-level before it can be added as a child control of the
+            // panel.
+            frmSub.TopLevel = false;
+            frmSub.Dock = DockStyle.Fill;
+            frmSub.FormBorderStyle = FormBorderStyle.None;
+            this.pnlCentral.Controls.Add(frmSub);
+            return frmSub;
+        }
+
+        #region Windows AutoCreate code
+
+        /// <summary>
+        /// 必需的设计器变量。
+        /// </summary>
+        private IContainer components = null;
+        private TreeView tvMain;
+        private Panel pnlCentral;
+        private ImageList imgListMenu;
+
+        /// <summary>
+        /// 清理所有正在使用的资源。
+        /// </summary>
+        /// <param name="disposing">如果应释放托管资源，为 true；否则为 false。</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// 设计器支持所需的方法 - 不要
+        /// 使用代码编辑器修改此方法的内容。
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmMain));
+            this.tvMain = new System.Windows.Forms.TreeView();
+            this.pnlCentral = new System.Windows.Forms.Panel();
+            this.imgListMenu = new System.Windows.Forms.ImageList(this.components);
+            this.SuspendLayout();
+            // 
+            // tvMain
+            // 
+            resources.ApplyResources(this.tvMain, "tvMain");
+            this.tvMain.Name = "tvMain";
+            this.tvMain.Nodes.AddRange(new System.Windows.Forms.TreeNode[] {
+            ((System.Windows.Forms.TreeNode)(resources.GetObject("tvMain.Nodes"))),
+            ((System.Windows.Forms.TreeNode)(resources.GetObject("tvMain.Nodes1"))),
+            ((System.Windows.Forms.TreeNode)(resources.GetObject("tvMain.Nodes2")))});
+            this.tvMain.NodeMouseDoubleClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.tvMain_NodeMouseDoubleClick);
+            // 
+            // pnlCentral
+            // 
+            resources.ApplyResources(this.pnlCentral, "pnlCentral");
+            this.pnlCentral.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            this.pnlCentral.Name = "pnlCentral";
+            // 
+            // imgListMenu
+            // 
+            this.imgListMenu.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgListMenu.ImageStream")));
+            this.imgListMenu.TransparentColor = System.Drawing.Color.Transparent;
+            this.imgListMenu.Images.SetKeyName(0, "commconfig.png");
+            this.imgListMenu.Images.SetKeyName(1, "capanalyse.png");
+            this.imgListMenu.Images.SetKeyName(2, "samplezero.png");
+            // 
+            // FrmMain
+            // 
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.pnlCentral);
+            this.Controls.Add(this.tvMain);
+            this.Name = "FrmMain";
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FrmMain_FormClosed);
+            this.Load += new System.EventHandler(this.FrmMain_Load);
+            this.ResumeLayout(false);
+
+        }
+
+        #endregion
+    }
+}
