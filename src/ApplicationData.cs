@@ -35,6 +35,18 @@ namespace RWK151Tool
 		public const int FRM_VIEWBASE = 9;
 		public const int FRM_VIEWPACKET= 10;
 
+		//窗体类型
+		public enum FormType
+		{
+			ConfigFom = FRM_INITCOMM,
+			CtrlCaliFom = FRM_CONTROLCONFIG,
+			MeterCaliFom = FRM_METERCONFIG,
+			BaseSetFom = FRM_BASECONFIG,
+			SignalCaliFom = FRM_SIGNALCONFIG,
+			BaseViewFom = FRM_VIEWBASE,
+			PackDataFom = FRM_VIEWPACKET
+		}
+
 
 		public static byte[] lightArray;   //光字数组
 		public static int[] measureArray;  //测量数据数组

@@ -144,7 +144,7 @@ namespace RWK151Tool
             // The step is reset before the task is set, so the protocol loop starts the new task
             // from its first step.
             ApplicationData.commuStatus.ProtocolProcess.TaskStep = (int)taskStep.initialize;
-            ApplicationData.commuStatus.ProtocolProcess.CallTask = (int)taskType.uploadMeter;
+            ApplicationData.commuStatus.ProtocolProcess.CallTask = (int)taskType.uploadPara;
         }
 
         private void btnDownload_Click(object sender, EventArgs e)

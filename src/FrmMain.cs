@@ -266,9 +266,18 @@ namespace RWK151Tool
             resources.ApplyResources(this.tvMain, "tvMain");
             this.tvMain.Name = "tvMain";
             this.tvMain.Nodes.AddRange(new System.Windows.Forms.TreeNode[] {
-            ((System.Windows.Forms.TreeNode)(resources.GetObject("tvMain.Nodes"))),
-            ((System.Windows.Forms.TreeNode)(resources.GetObject("tvMain.Nodes1"))),
-            ((System.Windows.Forms.TreeNode)(resources.GetObject("tvMain.Nodes2")))});
+            new System.Windows.Forms.TreeNode("Channel", new System.Windows.Forms.TreeNode[] {
+                new System.Windows.Forms.TreeNode("Config Channel") { Name = "nodeConfigCommu" },
+                new System.Windows.Forms.TreeNode("Open Channel") { Name = "nodeOpenCommu" },
+                new System.Windows.Forms.TreeNode("Close Channel") { Name = "nodeCloseCommu" }}) { Name = "channel" },
+            new System.Windows.Forms.TreeNode("Setting", new System.Windows.Forms.TreeNode[] {
+                new System.Windows.Forms.TreeNode("Base Config") { Name = "nodeBaseConfig" },
+                new System.Windows.Forms.TreeNode("Remote Signal") { Name = "nodeSignalConfig" },
+                new System.Windows.Forms.TreeNode("Remote Meter") { Name = "nodeMeterConfig" },
+                new System.Windows.Forms.TreeNode("Remote Control") { Name = "nodeControlConfig" }}) { Name = "setting" },
+            new System.Windows.Forms.TreeNode("Monitor", new System.Windows.Forms.TreeNode[] {
+                new System.Windows.Forms.TreeNode("View Device") { Name = "nodeViewBase" },
+                new System.Windows.Forms.TreeNode("View Packet") { Name = "nodeViewPacket" }}) { Name = "monitor" }});
             this.tvMain.NodeMouseDoubleClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.tvMain_NodeMouseDoubleClick);
             // 
             // pnlCentral
