@@ -123,8 +123,6 @@ namespace RWK151Tool
             // 
             // FrmLogin
             // 
-            this.AcceptButton = this.btnLogin;
-            this.CancelButton = this.btnCancel;
             this.ClientSize = new System.Drawing.Size(310, 175);
             this.Controls.AddRange(new System.Windows.Forms.Control[] {
             this.lblLanguage, this.lblUsername, this.lblPassword, this.cbLanguage,
