@@ -21,14 +21,19 @@ namespace RWK151Tool.Tests
     {
         private readonly List<string> messages = new List<string>();
         private volatile bool stop;
+        private readonly Thread closer;
         private readonly List<StandIn> standIns = new List<StandIn>();
 
         protected AppTest()
         {
             if (ApplicationData.commuStatus != null) ApplicationData.commuStatus.closeCommu();
             ApplicationData.initApp();
+            ApplicationData.isOpen = ApplicationData.isClose = ApplicationData.isActive = ApplicationData.isSpringNotReady = 0;
+            ApplicationData.mIa = ApplicationData.mIb = ApplicationData.mIc = ApplicationData.mI0 = 0;
+            ApplicationData.mUab = ApplicationData.mUbc = ApplicationData.mU0 = 0;
             LanguageStore.NowLanguage = LanguageStore.ENGLISH_LANG;
-            new Thread(closeMessageBoxes) { IsBackground = true }.Start();
+            closer = new Thread(closeMessageBoxes) { IsBackground = true };
+            closer.Start();
         }
 
         public void Dispose()
@@ -40,7 +45,9 @@ namespace RWK151Tool.Tests
                 ApplicationData.setFormNull(id);
             }
             standIns.ForEach(s => s.Dispose());
+            WaitFor(() => !Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm"), 2000);
             stop = true;
+            closer.Join();
         }
 
         internal List<string> Messages
@@ -51,9 +58,10 @@ namespace RWK151Tool.Tests
         private void closeMessageBoxes()
         {
             HashSet<Form> closed = new HashSet<Form>();
-            while (!stop)
+            while (true)
             {
                 Thread.Sleep(50);
+                if (stop) return;
                 Form[] forms;
                 try { forms = Application.OpenForms.Cast<Form>().ToArray(); }
                 catch (InvalidOperationException) { continue; }
