@@ -125,14 +125,14 @@ namespace RWK151Tool
 
         protected void send(byte[] frame)
         {
+            showPacket("TX", frame);
+            //等待应答，3秒无应答则tm_Receive清除ImmTask
+            ApplicationData.commuStatus.InReceive = 1;
+
             if (client != null)
                 client.GetStream().Write(frame, 0, frame.Length);
             else
                 comm.Write(frame, 0, frame.Length);
-
-            //等待应答，3秒无应答则tm_Receive清除ImmTask
-            ApplicationData.commuStatus.InReceive = 1;
-            showPacket("TX", frame);
         }
 
         private void showPacket(string direction, byte[] frame)
