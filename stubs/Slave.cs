@@ -25,8 +25,12 @@ namespace FtuStandIn
                 while (count - start >= (buffer[start] == 0xEB ? 7 : 3))
                 {
                     int len = buffer[start] == 0xEB ? 9 + buffer[start + 5] + 256 * buffer[start + 6] : frameLength(buffer, start);
-                    if (len <= 0) start = count;
-                    if (len <= 0 || start + len > count) break;
+                    if (len <= 0)
+                    {   //不是帧：丢弃收到的数据
+                        start = count;
+                        break;
+                    }
+                    if (start + len > count) break;   //等待帧的其余部分
 
                     byte[] frame = new byte[len];
                     Array.Copy(buffer, start, frame, 0, len);
