@@ -118,6 +118,15 @@ namespace RWK151Tool
             }
         }
 
+        //按低字节在前写入len个字节
+        protected static void putLe(byte[] data, int loc, int value, int len)
+        {
+            for (int i = 0; i < len; i++)
+            {
+                data[loc + i] = (byte)(value >> (8 * i));
+            }
+        }
+
         //协议自身的帧：长度，组帧，处理
         protected abstract int frameLength(int start);
         protected abstract byte[] makeFrame();

@@ -48,8 +48,8 @@ namespace RWK151Tool
             frame[1] = 0x64;
             frame[2] = (byte)(user.Length + 5);
             frame[3] = (byte)control;
-            ProtocolIec.putLe(frame, 4, dest, 2);
-            ProtocolIec.putLe(frame, 6, source, 2);
+            putLe(frame, 4, dest, 2);
+            putLe(frame, 6, source, 2);
             putCrc(frame, 0, 8);
             for (int i = 0, loc = 10; i < user.Length; i += 16, loc += 18)
             {

@@ -15,15 +15,6 @@ namespace RWK151Tool
         {
         }
 
-        //按低字节在前写入len个字节
-        public static void putLe(byte[] data, int loc, int value, int len)
-        {
-            for (int i = 0; i < len; i++)
-            {
-                data[loc + i] = (byte)(value >> (8 * i));
-            }
-        }
-
         //ASDU：类型标识 可变结构限定词 传送原因 公共地址 信息体
         public static byte[] asdu(int ti, int vsq, int cot, int cotLen, int commonAddr, int addrLen, byte[] body)
         {
