@@ -208,14 +208,17 @@ namespace RWK151Tool
             else
                 endTask();
 
-            if (frame[4] == 0)
-                ParaPropertyStore.setParaByteArray(step, frame);
-            else if (frame[4] == 1)
-                SignalPropertyStore.setParaByteArray(frame);
-            else if (frame[4] == 2)
-                MeterPropertyStore.setParaByteArray(frame);
-            else
-                ControlPropertyStore.setParaByteArray(frame);
+            FrmViewPacket.whileBoxOpen(delegate
+            {
+                if (frame[4] == 0)
+                    ParaPropertyStore.setParaByteArray(step, frame);
+                else if (frame[4] == 1)
+                    SignalPropertyStore.setParaByteArray(frame);
+                else if (frame[4] == 2)
+                    MeterPropertyStore.setParaByteArray(frame);
+                else
+                    ControlPropertyStore.setParaByteArray(frame);
+            });
         }
 
         //协议自身的步骤号：启动任务要减去读数据块的步骤
@@ -261,7 +264,10 @@ namespace RWK151Tool
             endTask();
             if (!success && ApplicationData.isFormVisible(ApplicationData.FRM_VIEWBASE))
             {
-                MessageBox.Show(LanguageStore.getName(LanguageStore.ID_FAIL), LanguageStore.getName(LanguageStore.ID_ERROR), MessageBoxButtons.OK);
+                FrmViewPacket.whileBoxOpen(delegate
+                {
+                    MessageBox.Show(LanguageStore.getName(LanguageStore.ID_FAIL), LanguageStore.getName(LanguageStore.ID_ERROR), MessageBoxButtons.OK);
+                });
             }
         }
     }
