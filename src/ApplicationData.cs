@@ -283,6 +283,11 @@ namespace RWK151Tool
 				{
 					ret = false;	
 				}
+				else
+				{
+					if (!frmBaseConfig.Visible)
+						ret = false;
+				}			
 			}
 			else if (frmId == FRM_SIGNALCONFIG)
 			{

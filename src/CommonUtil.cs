@@ -91,7 +91,8 @@ namespace RWK151Tool
 			for(int i = 0; i < preloc; i ++)
 				val *= 10;
 
-			return (int)val;
+			//舍去二进制小数的乘法误差，如1.13*100=112.99999999999999
+			return (int)System.Math.Round(val, 6);
 		}
 
 		//将byteArr字符串转换为每个字符占长度2个字节的十六进制数字符串表示如：{10, 20}转换为1020

@@ -209,11 +209,14 @@ namespace RWK151Tool
 				byte[] atempArray = new byte[i];
 				this.comm.Read(atempArray, 0, i) ;
 
-				for (int j = 0; j < i && this.receiveNum < this.receiveArray.Length; j++) 
+				lock (this.receiveArray)
 				{
-					this.receiveArray[this.receiveNum] = atempArray[j];
-					this.receiveNum++;
-					
+					for (int j = 0; j < i && this.receiveNum < this.receiveArray.Length; j++) 
+					{
+						this.receiveArray[this.receiveNum] = atempArray[j];
+						this.receiveNum++;
+						
+					}
 				}
 
 			}
@@ -277,15 +280,21 @@ namespace RWK151Tool
 						this.lastReceiveTimes ++ ;
 						if (this.lastReceiveTimes == 5)
 						{   
+							int num = this.receiveNum;
 							try
 							{
-								this.protocolProcess.receiveTask(this.receiveNum);
+								this.protocolProcess.receiveTask(num);
 							}
 							catch(Exception)
 							{
 							}
 
-							this.receiveNum = 0;
+							//处理期间串口事件线程新收到的字节留在数组开头
+							lock (this.receiveArray)
+							{
+								this.receiveNum = Math.Max(this.receiveNum - num, 0);
+								Array.Copy(this.receiveArray, num, this.receiveArray, 0, this.receiveNum);
+							}
 							this.lastReceiveNum = 0;
 							this.lastReceiveTimes = 0;
 							this.receiveTimeout = 0;

@@ -90,16 +90,16 @@ namespace RWK151Tool
                 string fileName = sfd.FileName;
                 try
                 {
-                    // OpenOrCreate does not truncate, so an existing longer file keeps its
-                    // trailing bytes. Any I/O error is swallowed without notice.
-                    System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write);
-                    // Writes two bytes per catalogue entry; paraByteArray must be at least that
-                    // long.
-                    fs.Write(tem, 0, ParaPropertyStore.paraList.Count*2);
-                    fs.Close();
+                    using (System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                    {
+                        // Writes two bytes per catalogue entry; paraByteArray must be at least that
+                        // long.
+                        fs.Write(tem, 0, ParaPropertyStore.paraList.Count*2);
+                    }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, LanguageStore.getName(51), MessageBoxButtons.OK);
                 }
             }
         }
@@ -114,15 +114,17 @@ namespace RWK151Tool
                 string fileName = ofd.FileName;//记录的是文件的完整路径
                 try
                 {
-                    System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    // Reads the same length that Save writes. A shorter file leaves the remaining
-                    // bytes unchanged, and on failure the decode below still runs on the old
-                    // buffer.
-                    fs.Read(ParaPropertyStore.paraByteArray, 0, ParaPropertyStore.paraList.Count*2);
-                    fs.Close();
+                    using (System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    {
+                        // Reads the same length that Save writes; a shorter file is refused.
+                        if (fs.Read(ParaPropertyStore.paraByteArray, 0, ParaPropertyStore.paraList.Count*2) < ParaPropertyStore.paraList.Count*2)
+                            throw new System.IO.EndOfStreamException();
+                    }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    MessageBox.Show(ex.Message, LanguageStore.getName(51), MessageBoxButtons.OK);
+                    return;
                 }
                 ParaPropertyStore.byteArrayToParaList();
                 ParaPropertyStore.setGridByParaList(gridSet);

@@ -264,6 +264,7 @@ namespace RWK151Tool
             // tvMain
             // 
             resources.ApplyResources(this.tvMain, "tvMain");
+            this.tvMain.ImageList = this.imgListMenu;
             this.tvMain.Name = "tvMain";
             this.tvMain.Nodes.AddRange(new System.Windows.Forms.TreeNode[] {
             new System.Windows.Forms.TreeNode("Channel", new System.Windows.Forms.TreeNode[] {

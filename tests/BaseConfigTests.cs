@@ -25,6 +25,22 @@ namespace RWK151Tool.Tests
             Assert.Single(Messages);
             Assert.Equal("1", grid.Rows[row].Cells[3].Value);
             Assert.Equal(1, ParaPropertyStore.paraList[row].NowValue);
+
+            row = ParaPropertyStore.convertIParaLoc;   // two decimals
+            edit(page, grid, row, "1.13");
+            Assert.Single(Messages);
+            Assert.Equal("1.13", grid.Rows[row].Cells[3].Value);
+            Assert.Equal(113, ParaPropertyStore.paraList[row].NowValue);
+        }
+
+        [Fact]
+        public void SaveConfigSaysWhenTheFileCannotBeWritten()
+        {
+            FrmBaseConfig page = (FrmBaseConfig)ApplicationData.getForm(ApplicationData.FRM_BASECONFIG);
+            page.Show();
+            FileAnswer = "/proc/parameters.rw";
+            Control<Button>(page, "btnSaveFile").PerformClick();
+            Assert.Single(Messages);
         }
 
         private static void edit(FrmBaseConfig page, DataGridView grid, int row, string value)

@@ -15,7 +15,8 @@ namespace RWK151Tool.Tests
 {
     /// <summary>
     /// Each test starts from a fresh ApplicationData and leaves no channel open and no form cached.
-    /// Message boxes are closed as they appear, and their texts kept in Messages.
+    /// Message boxes are closed as they appear, and their texts kept in Messages; file dialogs are
+    /// answered with FileAnswer.
     /// </summary>
     public abstract class AppTest : IDisposable
     {
@@ -50,6 +51,9 @@ namespace RWK151Tool.Tests
             closer.Join();
         }
 
+        /// <summary>The file name that each file dialog is answered with, by its Open or Save button.</summary>
+        internal string FileAnswer;
+
         internal List<string> Messages
         {
             get { lock (messages) return messages.ToList(); }
@@ -70,6 +74,15 @@ namespace RWK151Tool.Tests
                     FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     lock (messages) messages.Add((string)text.GetValue(form));
                     form.BeginInvoke(new MethodInvoker(form.Close));
+                }
+                foreach (Form form in forms.Where(f => f.GetType().Name == "DialogForm" && closed.Add(f)))
+                {
+                    object dialog = form.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                    form.BeginInvoke(new MethodInvoker(() =>
+                    {
+                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).Text = FileAnswer;
+                        ((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
+                    }));
                 }
             }
         }
