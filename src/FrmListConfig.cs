@@ -65,8 +65,8 @@ namespace RWK151Tool
             {
                 this.btnEdits[i].Text = LanguageStore.getName(editIds[i]);
             }
-            this.btnUpload.Text = LanguageStore.getName(LanguageStore.ID_UPLOAD_CONIFG);
-            this.btnDownload.Text = LanguageStore.getName(LanguageStore.ID_DOWNLOAD_CONIFG);
+            this.btnUpload.Text = LanguageStore.getName(LanguageStore.ID_UPLOAD_CONFIG);
+            this.btnDownload.Text = LanguageStore.getName(LanguageStore.ID_DOWNLOAD_CONFIG);
         }
 
         private void btnEdit_Click(object sender, EventArgs e)
