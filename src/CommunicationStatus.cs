@@ -334,10 +334,10 @@ namespace RWK151Tool
 		-------------------------------------------------------------------*/
 		public void tm_Measure(object source, ElapsedEventArgs e)
 		{
-			if (this.protocolProcess.Inited == 1 && this.protocolProcess.CallTask == 0)
+			if (this.protocolProcess.Inited == (int)downloadType.hasDownloaded && this.protocolProcess.CallTask == (int)taskType.noTask)
 			{
-				this.protocolProcess.CallTask = 2;
-				this.protocolProcess.TaskStep = 1;
+				this.protocolProcess.CallTask = (int)taskType.measure;
+				this.protocolProcess.TaskStep = (int)taskStep.initialize;
 			}
 		}
 

@@ -85,7 +85,7 @@ namespace RWK151Tool
             {
                 if (ApplicationData.commuStatus.ProtocolProcess.Inited == (int)downloadType.hasDownloaded)
                 {
-                    MessageBox.Show(LanguageStore.getName(36), "Success", MessageBoxButtons.OK);
+                    MessageBox.Show(LanguageStore.getName(LanguageStore.ID_DOWNLOAD_SUCCESS), "Success", MessageBoxButtons.OK);
                 }
                 FrmControlConfig formConfig = (FrmControlConfig)ApplicationData.getForm(FormLocation.FrmControlConfig);
                 // The grid refresh is marshalled to the form's own thread.

@@ -49,20 +49,20 @@ namespace RWK151Tool
             ParaPropertyStore.setGridByParaList(this.gridSet);
 
 
-            this.gridSet.Columns[(int)columnIndex.num].HeaderText = LanguageStore.getName(38);
-            this.gridSet.Columns[(int)columnIndex.name].HeaderText = LanguageStore.getName(39);
-            this.gridSet.Columns[(int)columnIndex.nowValue].HeaderText = LanguageStore.getName(53);
-            this.gridSet.Columns[(int)columnIndex.modifyValue].HeaderText = LanguageStore.getName(54);
-            this.gridSet.Columns[(int)columnIndex.unit].HeaderText = LanguageStore.getName(55);
-            this.gridSet.Columns[(int)columnIndex.minValue].HeaderText = LanguageStore.getName(56);
-            this.gridSet.Columns[(int)columnIndex.maxValue].HeaderText = LanguageStore.getName(57);
-            this.gridSet.Columns[(int)columnIndex.type].HeaderText = LanguageStore.getName(40);
+            this.gridSet.Columns[(int)columnIndex.num].HeaderText = LanguageStore.getName(LanguageStore.ID_NO);
+            this.gridSet.Columns[(int)columnIndex.name].HeaderText = LanguageStore.getName(LanguageStore.ID_NAME);
+            this.gridSet.Columns[(int)columnIndex.nowValue].HeaderText = LanguageStore.getName(LanguageStore.ID_CURR_VALUE);
+            this.gridSet.Columns[(int)columnIndex.modifyValue].HeaderText = LanguageStore.getName(LanguageStore.ID_MODIFY_VALUE);
+            this.gridSet.Columns[(int)columnIndex.unit].HeaderText = LanguageStore.getName(LanguageStore.ID_UNIT);
+            this.gridSet.Columns[(int)columnIndex.minValue].HeaderText = LanguageStore.getName(LanguageStore.ID_MIN_VALUE);
+            this.gridSet.Columns[(int)columnIndex.maxValue].HeaderText = LanguageStore.getName(LanguageStore.ID_MAX_VALUE);
+            this.gridSet.Columns[(int)columnIndex.type].HeaderText = LanguageStore.getName(LanguageStore.ID_TYPE);
 
-            this.Text = LanguageStore.getName(17);
-            this.btnUpload.Text = LanguageStore.getName(43);
-            this.btnDownload.Text = LanguageStore.getName(44);
-            this.btnSaveFile.Text = LanguageStore.getName(45);
-            this.btnLoadFile.Text = LanguageStore.getName(46);
+            this.Text = LanguageStore.getName(LanguageStore.ID_BASE_CONFIG);
+            this.btnUpload.Text = LanguageStore.getName(LanguageStore.ID_UPLOAD_CONFIG);
+            this.btnDownload.Text = LanguageStore.getName(LanguageStore.ID_DOWNLOAD_CONFIG);
+            this.btnSaveFile.Text = LanguageStore.getName(LanguageStore.ID_SAVE_CONFIG);
+            this.btnLoadFile.Text = LanguageStore.getName(LanguageStore.ID_LOAD_CONFIG);
         }
 
         private void gridSet_CellEndEdit(object sender, DataGridViewCellEventArgs e)
@@ -73,7 +73,7 @@ namespace RWK151Tool
             // this relies on the current-value column sitting directly before the editable one.
             if (ParaPropertyStore.setOnePara(gridSet.Rows[i].Cells[j].Value.ToString(), i, gridSet) == false)
             {
-                MessageBox.Show(LanguageStore.getName(58), LanguageStore.getName(51), MessageBoxButtons.OK);
+                MessageBox.Show(LanguageStore.getName(LanguageStore.ID_OUT_OF_BORDER), LanguageStore.getName(LanguageStore.ID_ERROR), MessageBoxButtons.OK);
                 gridSet.Rows[i].Cells[j].Value = gridSet.Rows[i].Cells[j - 1].Value;
             }
         }
@@ -99,7 +99,7 @@ namespace RWK151Tool
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.Message, LanguageStore.getName(51), MessageBoxButtons.OK);
+                    MessageBox.Show(ex.Message, LanguageStore.getName(LanguageStore.ID_ERROR), MessageBoxButtons.OK);
                 }
             }
         }
@@ -123,7 +123,7 @@ namespace RWK151Tool
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.Message, LanguageStore.getName(51), MessageBoxButtons.OK);
+                    MessageBox.Show(ex.Message, LanguageStore.getName(LanguageStore.ID_ERROR), MessageBoxButtons.OK);
                     return;
                 }
                 ParaPropertyStore.byteArrayToParaList();
@@ -140,7 +140,7 @@ namespace RWK151Tool
         {
             if (!ApplicationData.commuStatus.IsConnected)
             {
-                MessageBox.Show(LanguageStore.getName(52), LanguageStore.getName(51), MessageBoxButtons.OK);
+                MessageBox.Show(LanguageStore.getName(LanguageStore.ID_PLEASE_OPEN), LanguageStore.getName(LanguageStore.ID_ERROR), MessageBoxButtons.OK);
                 return;
             }
             // The step is reset before the task is set, so the protocol loop starts the new task
@@ -153,7 +153,7 @@ namespace RWK151Tool
         {
             if (!ApplicationData.commuStatus.IsConnected)
             {
-                MessageBox.Show(LanguageStore.getName(52), LanguageStore.getName(51), MessageBoxButtons.OK);
+                MessageBox.Show(LanguageStore.getName(LanguageStore.ID_PLEASE_OPEN), LanguageStore.getName(LanguageStore.ID_ERROR), MessageBoxButtons.OK);
                 return;
             }
             ApplicationData.commuStatus.ProtocolProcess.TaskStep = (int)taskStep.initialize;

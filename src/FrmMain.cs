@@ -27,48 +27,48 @@ namespace RWK151Tool
             {
                 case "channel":
                     {
-                        tn.Text = LanguageStore.getName(11);
+                        tn.Text = LanguageStore.getName(LanguageStore.ID_CHANNEL);
                         tn.ImageIndex = 0;
                     }
                     break;
                 case "setting":
                     {
-                        tn.Text = LanguageStore.getName(12);
+                        tn.Text = LanguageStore.getName(LanguageStore.ID_SETTING);
                         tn.ImageIndex = 1;
                     }
                     break;
                 case "monitor":
                     {
-                        tn.Text = LanguageStore.getName(13);
+                        tn.Text = LanguageStore.getName(LanguageStore.ID_MONITOR);
                         tn.ImageIndex = 2;
                     }
                     break;
                 case "nodeConfigCommu":
-                    tn.Text = LanguageStore.getName(14);
+                    tn.Text = LanguageStore.getName(LanguageStore.ID_CONFIG_CHANNEL);
                     break;
                 case "nodeOpenCommu":
-                    tn.Text = LanguageStore.getName(15);
+                    tn.Text = LanguageStore.getName(LanguageStore.ID_OPEN_CHANNEL);
                     break;
                 case "nodeCloseCommu":
-                    tn.Text = LanguageStore.getName(16);
+                    tn.Text = LanguageStore.getName(LanguageStore.ID_CLOSE_CHANNEL);
                     break;
                 case "nodeBaseConfig":
-                    tn.Text = LanguageStore.getName(17);
+                    tn.Text = LanguageStore.getName(LanguageStore.ID_BASE_CONFIG);
                     break;
                 case "nodeSignalConfig":
-                    tn.Text = LanguageStore.getName(18);
+                    tn.Text = LanguageStore.getName(LanguageStore.ID_SIGNAL_CONFIG);
                     break;
                 case "nodeMeterConfig":
-                    tn.Text = LanguageStore.getName(19);
+                    tn.Text = LanguageStore.getName(LanguageStore.ID_METER_CONFIG);
                     break;
                 case "nodeControlConfig":
-                    tn.Text = LanguageStore.getName(20);
+                    tn.Text = LanguageStore.getName(LanguageStore.ID_CONTROL_CONFIG);
                     break;
                 case "nodeViewBase":
-                    tn.Text = LanguageStore.getName(21);
+                    tn.Text = LanguageStore.getName(LanguageStore.ID_VIEW_BASE);
                     break;
                 case "nodeViewPacket":
-                    tn.Text = LanguageStore.getName(22);
+                    tn.Text = LanguageStore.getName(LanguageStore.ID_VIEW_PACKET);
                     break;
                 default:
                     break;
@@ -83,7 +83,7 @@ namespace RWK151Tool
         private void FrmMain_Load(object sender, EventArgs e)
         {
             // Change Text
-            this.Text = LanguageStore.getName(10);
+            this.Text = LanguageStore.getName(LanguageStore.ID_SYSTEM_NAME);
 
             // change TreeView text
             foreach (TreeNode tn in tvMain.Nodes)
@@ -127,14 +127,14 @@ namespace RWK151Tool
                     {
                         // These three protocol-state assignments run only after openCommu()
                         // reports success, so a failed open leaves the protocol state unchanged.
-                        ApplicationData.commuStatus.ProtocolProcess.TaskStep = 1;
-                        ApplicationData.commuStatus.ProtocolProcess.CallTask = 4;
+                        ApplicationData.commuStatus.ProtocolProcess.TaskStep = (int)taskStep.initialize;
+                        ApplicationData.commuStatus.ProtocolProcess.CallTask = (int)taskType.startUp;
                         ApplicationData.commuStatus.ProtocolProcess.Inited = 0;
-                        MessageBox.Show(LanguageStore.getName(23), "Success", MessageBoxButtons.OK);
+                        MessageBox.Show(LanguageStore.getName(LanguageStore.ID_OPEN_SUCCESS), "Success", MessageBoxButtons.OK);
                     }
                     else
                     {
-                        MessageBox.Show(LanguageStore.getName(24), "Error", MessageBoxButtons.OK);
+                        MessageBox.Show(LanguageStore.getName(LanguageStore.ID_OPEN_FAIL), "Error", MessageBoxButtons.OK);
                     }
                 }
                 // CLOSE COMMU
@@ -146,11 +146,11 @@ namespace RWK151Tool
                     {
                         if (ApplicationData.commuStatus.closeCommu())
                         {
-                            MessageBox.Show(LanguageStore.getName(25), "Success", MessageBoxButtons.OK);
+                            MessageBox.Show(LanguageStore.getName(LanguageStore.ID_CLOSE_SUCCESS), "Success", MessageBoxButtons.OK);
                         }
                         else
                         {
-                            MessageBox.Show(LanguageStore.getName(26), "Error", MessageBoxButtons.OK);
+                            MessageBox.Show(LanguageStore.getName(LanguageStore.ID_CLOSE_FAIL), "Error", MessageBoxButtons.OK);
                         }
                     }
                 }

@@ -65,7 +65,7 @@ namespace RWK151Tool
                 // The success box is only shown when the protocol reports a completed download.
                 if (ApplicationData.commuStatus.ProtocolProcess.Inited == (int)downloadType.hasDownloaded)
                 {
-                    MessageBox.Show(LanguageStore.getName(36), "Success", MessageBoxButtons.OK);
+                    MessageBox.Show(LanguageStore.getName(LanguageStore.ID_DOWNLOAD_SUCCESS), "Success", MessageBoxButtons.OK);
                 }
                 FrmMeterConfig formConfig = (FrmMeterConfig)ApplicationData.getForm(FormLocation.FrmMeterConfig);
                 // Runs the grid refresh through Invoke because the grid may only be touched on the

@@ -39,7 +39,7 @@ namespace RWK151Tool
         public static void setParaByteArray(byte step, byte[] receiveArray)
         {
             int startArrayLoc = 7;
-            bool isGridOpen = ApplicationData.isFormVisible(7);
+            bool isGridOpen = ApplicationData.isFormVisible(ApplicationData.FRM_BASECONFIG);
 
            
             for (int i = 0; i < paraList.Count * 2; i++)
@@ -50,11 +50,11 @@ namespace RWK151Tool
 
             if (isGridOpen)
             {
-                if (ApplicationData.commuStatus.ProtocolProcess.Inited == 1)
+                if (ApplicationData.commuStatus.ProtocolProcess.Inited == (int)downloadType.hasDownloaded)
                 {
-                    MessageBox.Show(LanguageStore.getName(36), "Success", MessageBoxButtons.OK);
+                    MessageBox.Show(LanguageStore.getName(LanguageStore.ID_DOWNLOAD_SUCCESS), "Success", MessageBoxButtons.OK);
                 }
-                FrmBaseConfig frm = (FrmBaseConfig)ApplicationData.getForm(7);
+                FrmBaseConfig frm = (FrmBaseConfig)ApplicationData.getForm(ApplicationData.FRM_BASECONFIG);
                 frm.Invoke((EventHandler)delegate
                 {
                     frm.setGridByComm();
@@ -79,25 +79,25 @@ namespace RWK151Tool
         {
             foreach (ParaProperty p in paraList)
             {
-                grid.Rows[p.Locx].Cells[0].Value = p.Locx + 1;
+                grid.Rows[p.Locx].Cells[(int)columnIndex.num].Value = p.Locx + 1;
                 if (LanguageStore.isChinese())
                 {
-                    grid.Rows[p.Locx].Cells[1].Value = p.CnParaName;
+                    grid.Rows[p.Locx].Cells[(int)columnIndex.name].Value = p.CnParaName;
                 }
                 else if (LanguageStore.isEnglish())
                 {
-                    grid.Rows[p.Locx].Cells[1].Value = p.EnParaName;
+                    grid.Rows[p.Locx].Cells[(int)columnIndex.name].Value = p.EnParaName;
                 }
                 else
                 {
-                    grid.Rows[p.Locx].Cells[1].Value = p.RuParaName;
+                    grid.Rows[p.Locx].Cells[(int)columnIndex.name].Value = p.RuParaName;
                 }
-                grid.Rows[p.Locx].Cells[2].Value = p.getShowValue(p.SrcValue);
-                grid.Rows[p.Locx].Cells[3].Value = p.getShowValue(p.NowValue);
-                grid.Rows[p.Locx].Cells[4].Value = p.Unit;
-                grid.Rows[p.Locx].Cells[5].Value = p.getShowValue(p.MinValue);
-                grid.Rows[p.Locx].Cells[6].Value = p.getShowValue(p.MaxValue);
-                grid.Rows[p.Locx].Cells[7].Value = p.getShowType();
+                grid.Rows[p.Locx].Cells[(int)columnIndex.nowValue].Value = p.getShowValue(p.SrcValue);
+                grid.Rows[p.Locx].Cells[(int)columnIndex.modifyValue].Value = p.getShowValue(p.NowValue);
+                grid.Rows[p.Locx].Cells[(int)columnIndex.unit].Value = p.Unit;
+                grid.Rows[p.Locx].Cells[(int)columnIndex.minValue].Value = p.getShowValue(p.MinValue);
+                grid.Rows[p.Locx].Cells[(int)columnIndex.maxValue].Value = p.getShowValue(p.MaxValue);
+                grid.Rows[p.Locx].Cells[(int)columnIndex.type].Value = p.getShowType();
             }
         }
 
@@ -114,7 +114,7 @@ namespace RWK151Tool
             else
             {
                 paraList[loc].NowValue = setValue;
-                grid.Rows[tempPara.Locx].Cells[3].Value = CommonUtil.convertToShow(setValue, tempPara.ByAttrib);
+                grid.Rows[tempPara.Locx].Cells[(int)columnIndex.modifyValue].Value = CommonUtil.convertToShow(setValue, tempPara.ByAttrib);
                 return true;
             }
         }

@@ -18,7 +18,7 @@ namespace RWK151Tool
         protected TcpClient client;
         protected byte[] receiveArray;
 
-        private int inited, callTask, taskStep = 1, immTask, controlCmd;
+        private int inited, callTask, taskStep = (int)RWK151Tool.taskStep.initialize, immTask, controlCmd;
 
         //启动任务先读四个数据块
         protected const int blockSteps = 4;
@@ -235,15 +235,15 @@ namespace RWK151Tool
 
         protected virtual void endTask()
         {
-            callTask = 0;
-            taskStep = 1;
+            callTask = (int)taskType.noTask;
+            taskStep = (int)RWK151Tool.taskStep.initialize;
             immTask = 0;
         }
 
         //任务最后一步完成：启动任务完成后置Inited
         protected void taskDone()
         {
-            if (callTask == (int)taskType.startUp) inited = 1;
+            if (callTask == (int)taskType.startUp) inited = (int)downloadType.hasDownloaded;
             endTask();
         }
 

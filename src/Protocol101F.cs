@@ -23,7 +23,7 @@ namespace RWK151Tool
 
         protected override byte[] makeFrame()
         {
-            if (waitData || (CallTask == 0 && Inited == 1))
+            if (waitData || (CallTask == (int)taskType.noTask && Inited == (int)downloadType.hasDownloaded))
                 return fixedFrame(control(waitData || acd ? 10 : 11), ApplicationData.commuStatus.DeviceAddr);
             return base.makeFrame();
         }
@@ -32,7 +32,7 @@ namespace RWK151Tool
         {
             acd = (control & 0x20) != 0;
             //命令的确认：之后轮询一级数据
-            if ((control & 0x0F) == 0 && CallTask != 0)
+            if ((control & 0x0F) == 0 && CallTask != (int)taskType.noTask)
                 waitData = true;
             ImmTask = 0;
         }

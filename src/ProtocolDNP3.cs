@@ -105,7 +105,7 @@ namespace RWK151Tool
                 //g12v1，限定词0x17，1个，索引，控制码LATCH_ON/LATCH_OFF，次数1
                 objects = new byte[] { 12, 1, 0x17, 1, (byte)(controlPoint() - 1), (byte)(controlOn() ? 3 : 4), 1, 0, 0, 0, 0, 0, 0, 0, 0, 0 };
             }
-            else if (CallTask == 0 && Inited == 1)
+            else if (CallTask == (int)taskType.noTask && Inited == (int)downloadType.hasDownloaded)
                 objects = new byte[] { 60, 2, 0x06 };
             if (objects == null) return null;
 

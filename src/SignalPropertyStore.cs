@@ -40,7 +40,7 @@ namespace RWK151Tool
             int startCount = 7;
             // The visibility of form 8 is read before decoding; the dialog and the grid refresh
             // only happen when the form is shown.
-            bool isVisible = ApplicationData.isFormVisible(8);
+            bool isVisible = ApplicationData.isFormVisible(ApplicationData.FRM_SIGNALCONFIG);
 
             for (int i = 0; i < maxNum; i++)
             {
@@ -49,11 +49,11 @@ namespace RWK151Tool
             byteArrayToParaList();
             if (isVisible)
             {
-                if (ApplicationData.commuStatus.ProtocolProcess.Inited == 1)
+                if (ApplicationData.commuStatus.ProtocolProcess.Inited == (int)downloadType.hasDownloaded)
                 {
-                    MessageBox.Show(LanguageStore.getName(36), "Success", MessageBoxButtons.OK);
+                    MessageBox.Show(LanguageStore.getName(LanguageStore.ID_DOWNLOAD_SUCCESS), "Success", MessageBoxButtons.OK);
                 }
-                FrmSignalConfig frmSignalConfig = (FrmSignalConfig)ApplicationData.getForm(8);
+                FrmSignalConfig frmSignalConfig = (FrmSignalConfig)ApplicationData.getForm(ApplicationData.FRM_SIGNALCONFIG);
                 // This runs off the UI thread, so the grid update is marshalled to the form
                 // through Invoke.
                 frmSignalConfig.Invoke(new EventHandler(delegate
@@ -75,7 +75,7 @@ namespace RWK151Tool
             int index = gridSource.CurrentRow.Index;
             int destIndex;  
             DotProperty tmpDotProperty = paraList[index];
-            if (action == 1)
+            if (action == (int)gridAction.addToLast)
             {
                 if (gridDest.RowCount >= maxNum)
                 {
@@ -84,7 +84,7 @@ namespace RWK151Tool
                 destList.Add(tmpDotProperty);
                 setDestGridByParaList(gridDest);
             }
-            else if (action == 2)
+            else if (action == (int)gridAction.addToFirst)
             {
                 if (gridDest.RowCount >= maxNum)
                 {
@@ -103,7 +103,7 @@ namespace RWK151Tool
                 destList.Insert(destIndex, tmpDotProperty);
                 setDestGridByParaList(gridDest);
             }
-            else if (action == 3)
+            else if (action == (int)gridAction.addAfterSelected)
             {
                 if (gridDest.RowCount >= maxNum)
                 {
@@ -121,7 +121,7 @@ namespace RWK151Tool
                 }
                 setDestGridByParaList(gridDest);
             }
-            else if (action == 4)
+            else if (action == (int)gridAction.remove)
             {
                 if (gridDest.RowCount > 0)
                 {
