@@ -15,7 +15,7 @@ namespace RWK151Tool
     enum gridAction
     {
         addToLast = 1,
-        addToFirst = 2,
+        addBeforeSelected = 2,
         addAfterSelected = 3,
         remove = 4
     }

@@ -114,7 +114,7 @@ namespace RWK151Tool
                 destList.Add(temDotProperty);
                 setDestGridByParaList(gridDest);
             }
-            else if (action == (int)gridAction.addToFirst)
+            else if (action == (int)gridAction.addBeforeSelected)
             {
                 if (gridDest.RowCount >= ControlPropertyStore.maxNum)
                 {

@@ -102,14 +102,12 @@ namespace RWK151Tool
                 destList.Add(temDotProperty);
                 setDestGridByParaList(gridDest);
             }
-            else if (action == (int)gridAction.addToFirst)
+            else if (action == (int)gridAction.addBeforeSelected)
             {
                 if (gridDest.RowCount >= MeterPropertyStore.maxNum)
                 {
                     return;
                 }
-                // Despite the action name, this inserts before the selected destination row, or at
-                // the top when the grid is empty.
                 int currentRow;
                 if (gridDest.RowCount > 0)
                 {

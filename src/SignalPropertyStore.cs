@@ -84,7 +84,7 @@ namespace RWK151Tool
                 destList.Add(tmpDotProperty);
                 setDestGridByParaList(gridDest);
             }
-            else if (action == (int)gridAction.addToFirst)
+            else if (action == (int)gridAction.addBeforeSelected)
             {
                 if (gridDest.RowCount >= maxNum)
                 {

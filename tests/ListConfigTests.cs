@@ -23,7 +23,7 @@ namespace RWK151Tool.Tests
             Assert.Equal(ControlPropertyStore.paraList.Count, Control<DataGridView>(page, "gridSource").RowCount);
             edit(page, 0, -1, (int)gridAction.addToLast);
             edit(page, 1, -1, (int)gridAction.addToLast);
-            edit(page, 2, 1, (int)gridAction.addToFirst);
+            edit(page, 2, 1, (int)gridAction.addBeforeSelected);
             edit(page, 3, 0, (int)gridAction.addAfterSelected);
             Assert.Equal(new[] { 0, 3, 2, 1 }, ControlPropertyStore.destList.Select(d => (int)d.Locx));
             edit(page, 0, 2, (int)gridAction.remove);
