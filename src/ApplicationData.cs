@@ -38,13 +38,13 @@ namespace RWK151Tool
 		//窗体类型
 		public enum FormType
 		{
-			ConfigFom = FRM_INITCOMM,
-			CtrlCaliFom = FRM_CONTROLCONFIG,
-			MeterCaliFom = FRM_METERCONFIG,
-			BaseSetFom = FRM_BASECONFIG,
-			SignalCaliFom = FRM_SIGNALCONFIG,
-			BaseViewFom = FRM_VIEWBASE,
-			PackDataFom = FRM_VIEWPACKET
+			ConfigForm = FRM_INITCOMM,
+			CtrlConfigForm = FRM_CONTROLCONFIG,
+			MeterConfigForm = FRM_METERCONFIG,
+			BaseSetForm = FRM_BASECONFIG,
+			SignalConfigForm = FRM_SIGNALCONFIG,
+			BaseViewForm = FRM_VIEWBASE,
+			PackDataForm = FRM_VIEWPACKET
 		}
 
 

@@ -118,7 +118,7 @@ namespace RWK151Tool
                 // CONFIG COMMU
                 if (e.Node.Name == "nodeConfigCommu")
                 {
-                    ApplicationData.showForm((int)ApplicationData.FormType.ConfigFom);
+                    ApplicationData.showForm((int)ApplicationData.FormType.ConfigForm);
                 }
                 // OPEN COMMU
                 else if (e.Node.Name == "nodeOpenCommu")
@@ -185,27 +185,27 @@ namespace RWK151Tool
             Form frmSub = null;
             if (strFormName == "nodeBaseConfig")
             {
-                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.BaseSetFom);
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.BaseSetForm);
             }
             else if (strFormName == "nodeSignalConfig")
             {
-                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.SignalCaliFom);
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.SignalConfigForm);
             }
             else if (strFormName == "nodeMeterConfig")
             {
-                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.MeterCaliFom);
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.MeterConfigForm);
             }
             else if (strFormName == "nodeControlConfig")
             {
-                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.CtrlCaliFom);
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.CtrlConfigForm);
             }
             else if (strFormName == "nodeViewBase")
             {
-                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.BaseViewFom);
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.BaseViewForm);
             }
             else if (strFormName == "nodeViewPacket")
             {
-                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.PackDataFom);
+                frmSub = ApplicationData.getForm((int)ApplicationData.FormType.PackDataForm);
             }
             else
             {
