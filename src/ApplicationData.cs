@@ -521,7 +521,7 @@ namespace RWK151Tool
 			//更新遥信窗体
 			if(isFormVisible(FRM_VIEWBASE))
 			{
-				((FrmViewBase)(getForm(FRM_VIEWBASE))).Invoke(new EventHandler(delegate {((FrmViewBase)(getForm(FRM_VIEWBASE))).refreshLight();}));
+				getForm(FRM_VIEWBASE).Invoke(new EventHandler(delegate {((FrmViewBase)getForm(FRM_VIEWBASE)).refreshLight();}));
 			}
 
 		}
@@ -587,7 +587,7 @@ namespace RWK151Tool
 			//更新遥信窗体
 			if(isFormVisible(FRM_VIEWBASE))
 			{
-				((FrmViewBase)(getForm(FRM_VIEWBASE))).Invoke(new EventHandler(delegate {((FrmViewBase)(getForm(FRM_VIEWBASE))).refreshLight();}));
+				getForm(FRM_VIEWBASE).Invoke(new EventHandler(delegate {((FrmViewBase)getForm(FRM_VIEWBASE)).refreshLight();}));
 			}
 
 		}
@@ -726,7 +726,7 @@ namespace RWK151Tool
 			//更新遥测窗体
 			if(isFormVisible(FRM_VIEWBASE))
 			{
-				((FrmViewBase)(getForm(FRM_VIEWBASE))).Invoke(new EventHandler(delegate {((FrmViewBase)(getForm(FRM_VIEWBASE))).refreshMeasure();}));
+				getForm(FRM_VIEWBASE).Invoke(new EventHandler(delegate {((FrmViewBase)getForm(FRM_VIEWBASE)).refreshMeasure();}));
 			}
 		}
 	}

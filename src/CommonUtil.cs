@@ -125,7 +125,7 @@ namespace RWK151Tool
 			{
 				void * destObj = &flValue;
 				for(byte i=0; i< 4; i++)
-					((byte *)destObj)[i] = (byte)((pfData+loc)[i]);
+					((byte *)destObj)[i] = (pfData+loc)[i];
 			}
                 
 			return flValue;

@@ -250,15 +250,15 @@ namespace RWK151Tool
             paraByteArray = new byte[500];
             paraList = new List<DotProperty>();
             destList = new List<DotProperty>();
-            paraList.Add(new DotProperty("合闸", "Close Breaker", "включение", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("分闸", "Open Breaker", "шлюз", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("电池活化", "Active Battery", "Активация батареи", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("活化退出", "Active Exit", "Активировать выход", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("远方复归", "Remote Refresh", "дистанционное обновление", (byte)1, 1, currentVal++));
+            paraList.Add(new DotProperty("合闸", "Close Breaker", "включение", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("分闸", "Open Breaker", "шлюз", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("电池活化", "Active Battery", "Активация батареи", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("活化退出", "Active Exit", "Активировать выход", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("远方复归", "Remote Refresh", "дистанционное обновление", 1, 1, currentVal++));
 
-            paraList.Add(new DotProperty("远方重启", "Remote Reboot", "удаленный Перезагрузка", (byte)1, 1, currentVal++));
+            paraList.Add(new DotProperty("远方重启", "Remote Reboot", "удаленный Перезагрузка", 1, 1, currentVal++));
 
-            paraList.Add(new DotProperty("备用", "Bak", "запасной\u00A0", (byte)1, 1, currentVal++));
+            paraList.Add(new DotProperty("备用", "Bak", "запасной\u00A0", 1, 1, currentVal++));
 
         }
 

@@ -244,29 +244,29 @@ namespace RWK151Tool
             paraList = new List<DotProperty>();
             destList = new List<DotProperty>();
             
-            paraList.Add(new DotProperty("Uab", "Uab", "Uab", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("Ubc", "Ubc", "Ubc", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("Uca", "Uca", "Uca", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("Ua", "Ua", "Ua", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("Ub", "Ub", "Ub", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("Uc", "Uc", "Uc", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("U0", "U0", "U0", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("US", "US", "US", (byte)1, 1, currentVal++));
+            paraList.Add(new DotProperty("Uab", "Uab", "Uab", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("Ubc", "Ubc", "Ubc", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("Uca", "Uca", "Uca", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("Ua", "Ua", "Ua", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("Ub", "Ub", "Ub", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("Uc", "Uc", "Uc", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("U0", "U0", "U0", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("US", "US", "US", 1, 1, currentVal++));
 
-            paraList.Add(new DotProperty("Ia", "Ia", "Ia", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("Ib", "Ib", "Ib", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("Ic", "Ic", "Ic", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("I0", "I0", "I0", (byte)1, 1, currentVal++));
+            paraList.Add(new DotProperty("Ia", "Ia", "Ia", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("Ib", "Ib", "Ib", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("Ic", "Ic", "Ic", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("I0", "I0", "I0", 1, 1, currentVal++));
 
-            paraList.Add(new DotProperty("F", "F", "F", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("P", "P", "P", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("Q", "Q", "Q", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("AP", "AP", "AP", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("COS", "COS", "COS", (byte)1, 1, currentVal++));
+            paraList.Add(new DotProperty("F", "F", "F", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("P", "P", "P", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("Q", "Q", "Q", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("AP", "AP", "AP", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("COS", "COS", "COS", 1, 1, currentVal++));
 
-            paraList.Add(new DotProperty("Ubat", "Ubat", "напряжение батареи", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("TEMP", "TEMP", "температура", (byte)1, 1, currentVal++));
-            paraList.Add(new DotProperty("BAK", "BAK", "запасной\u00A0", (byte)1, 1, currentVal++));
+            paraList.Add(new DotProperty("Ubat", "Ubat", "напряжение батареи", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("TEMP", "TEMP", "температура", 1, 1, currentVal++));
+            paraList.Add(new DotProperty("BAK", "BAK", "запасной\u00A0", 1, 1, currentVal++));
         }
     }
 }

@@ -131,106 +131,106 @@ namespace RWK151Tool
             paraList = new List<ParaProperty>();
             //第1组
             paraList.Add(new ParaProperty("通讯1投退", "Comm1 Status", "откат связи 1", 1,
-                16, 0, 1, 1, 1, "", (byte)(loc++)));
+                16, 0, 1, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("通讯1波特率", "Comm1 Baud", "процент Поттера 1", 2,
-                80, 0, 38400, 9600, 9600, "", (byte)(loc++)));
+                80, 0, 38400, 9600, 9600, "", loc++));
             paraList.Add(new ParaProperty("通讯1协议", "Comm1 Protocol", "Протокол 1", 1,
-                16, 1, 4, 1, 1, "", (byte)(loc++)));
+                16, 1, 4, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("通讯1平衡", "Comm1 Balance", "Баланс 1", 1,
-                16,0, 1, 1, 1, "", (byte)(loc++)));
+                16,0, 1, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("通讯1地址", "Comm1 Address", "Адрес устройства 1", 2,
-                80, 1, 65535, 1, 1, "", (byte)(loc++)));
+                80, 1, 65535, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("主站地址1", "Comm1 Report", "Адрес станции 1", 2,
-                80, 0, 65535, 0, 0, "", (byte)(loc++)));
+                80, 0, 65535, 0, 0, "", loc++));
             paraList.Add(new ParaProperty("上传事件1", "Comm1 Upload", "событие загрузки 1", 1,
-                16, 0, 1, 1, 1, "", (byte)(loc++)));
+                16, 0, 1, 1, 1, "", loc++));
 
             //第2组
             paraList.Add(new ParaProperty("通讯2投退", "Comm2 Status", "откат связи 2", 1,
-                16, 0, 1, 0, 0, "", (byte)(loc++)));
+                16, 0, 1, 0, 0, "", loc++));
             paraList.Add(new ParaProperty("通讯2波特率", "Comm2 Baud", "процент Поттера 2", 2,
                 80, 0, 38400, 9600, 9600,"",
-                (byte)(loc++)));
+                loc++));
             paraList.Add(new ParaProperty("通讯2协议", "Comm2 Protocol", "Протокол 2", 1,
-                16, 1, 4, 1, 1, "", (byte)(loc++)));
+                16, 1, 4, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("通讯2平衡", "Comm2 Balance", "Баланс 2", 1,
-                16, 0, 1, 1, 1, "", (byte)(loc++)));
+                16, 0, 1, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("通讯2地址", "Comm2 Address", "Адрес устройства 2", 2,
-                80, 1, 65535, 1, 1, "", (byte)(loc++)));
+                80, 1, 65535, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("主站地址2", "Comm2 Report", "Адрес станции 2", 2,
-                80, 0, 65535, 0, 0, "", (byte)(loc++)));
+                80, 0, 65535, 0, 0, "", loc++));
             paraList.Add(new ParaProperty("上传事件2", "Comm2 Upload", "событие загрузки 2", 1,
-                16, 0, 1, 0, 0, "", (byte)(loc++)));
+                16, 0, 1, 0, 0, "", loc++));
             paraList.Add(new ParaProperty("遥信报文类型", "Signal type", "тип теленовостей", 1,
-                16, 1, 2, 1, 1, "", (byte)(loc++)));
+                16, 1, 2, 1, 1, "", loc++));
 
             controlParaLoc = loc;
             paraList.Add(new ParaProperty("遥控报文类型", "Control type", "тип телесообщения", 1,
-                16, 1, 2, 1, 1, "", (byte)(loc++)));
+                16, 1, 2, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("遥测报文类型", "Meter type", "тип телеметрический", 1,
-                16, 1, 4, 1, 1, "", (byte)(loc++)));
+                16, 1, 4, 1, 1, "", loc++));
 
             addressLenParaLoc = loc;
             paraList.Add(new ParaProperty("地址长度", "Address Len", "длина адреса", 1,
-                16, 1, 2, 2, 2, "BYTE", (byte)(loc++)));
+                16, 1, 2, 2, 2, "BYTE", loc++));
             cotLenParaLoc = loc;
             paraList.Add(new ParaProperty("原因长度", "COT Len", "длина COT", 1,
-                16, 1, 2, 2, 2, "BYTE", (byte)(loc++)));
+                16, 1, 2, 2, 2, "BYTE", loc++));
 
             convertIParaLoc = loc;
             paraList.Add(new ParaProperty("I系数", "I factor", "I фактор", 3,
-                50, 1, 10000, 100, 100, "", (byte)(loc++)));
+                50, 1, 10000, 100, 100, "", loc++));
             paraList.Add(new ParaProperty("I死区", "I deadband", "I мёртвая зона", 3,
-                65, 1, 10000, 50, 50, "A", (byte)(loc++)));
+                65, 1, 10000, 50, 50, "A", loc++));
             convertI0ParaLoc = loc;
             paraList.Add(new ParaProperty("I0系数", "I0 factor", "I0 фактор", 3,
-                50, 1, 10000, 10, 10, "", (byte)(loc++)));
+                50, 1, 10000, 10, 10, "", loc++));
             paraList.Add(new ParaProperty("I0死区", "I0 deadband", "I0 мёртвая зона", 3,
-                65, 1, 10000, 10, 10, "A", (byte)(loc++)));
+                65, 1, 10000, 10, 10, "A", loc++));
             convertUParaLoc = loc;
             paraList.Add(new ParaProperty("U系数", "U factor", "U фактор", 3,
-                50, 1, 10000, 100, 100, "", (byte)(loc++)));
+                50, 1, 10000, 100, 100, "", loc++));
             paraList.Add(new ParaProperty("U死区", "U deadband", "U мёртвая зона", 3,
-                65, 1, 10000, 2000, 2000, "V", (byte)(loc++)));
+                65, 1, 10000, 2000, 2000, "V", loc++));
             convertU0ParaLoc = loc;
             paraList.Add(new ParaProperty("U0系数", "U0 factor", "U0 фактор", 3,
-                50, 1, 10000, 100, 100, "", (byte)(loc++)));
+                50, 1, 10000, 100, 100, "", loc++));
             paraList.Add(new ParaProperty("U0死区", "U0 deadband", "U0 мёртвая зона", 3,
-                65, 1, 10000, 2000, 2000, "V", (byte)(loc++)));
+                65, 1, 10000, 2000, 2000, "V", loc++));
             paraList.Add(new ParaProperty("P系数", "P factor", "P фактор", 3,
-                50, 1, 10000, 100, 100, "", (byte)(loc++)));
+                50, 1, 10000, 100, 100, "", loc++));
             paraList.Add(new ParaProperty("P死区", "P deadband", "P мёртвая зона",3,
-                65, 1, 10000, 100, 100, "KW", (byte)(loc++)));
+                65, 1, 10000, 100, 100, "KW", loc++));
             paraList.Add(new ParaProperty("COS系数", "COS factor", "COS фактор", 3,
-                50, 1, 10000, 10000, 10000, "", (byte)(loc++)));
+                50, 1, 10000, 10000, 10000, "", loc++));
             paraList.Add(new ParaProperty("COS死区", "COS deadband", "COS мёртвая зона", 3,
-                18, 1, 100, 1, 1, "", (byte)(loc++)));
+                18, 1, 100, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("Other系数", "OTH factor", "Otros фактор", 3,
-                50, 1, 10000, 10000, 10000, "", (byte)(loc++)));
+                50, 1, 10000, 10000, 10000, "", loc++));
             paraList.Add(new ParaProperty("Other死区", "OTH deadband", "Otros мёртвая зона", 3,
-                18, 1, 100, 30, 30, "", (byte)(loc++)));
+                18, 1, 100, 30, 30, "", loc++));
             paraList.Add(new ParaProperty("模拟量等级", "CLASSA", "CLASSA", 1,
-                16, 0, 3, 2, 2, "", (byte)(loc++)));
+                16, 0, 3, 2, 2, "", loc++));
             paraList.Add(new ParaProperty("遥信等级", "CLASSB", "CLASSB", 1,
-                16, 0, 3, 1, 1, "", (byte)(loc++)));
+                16, 0, 3, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("选择超时", "Select Timeout", "время ожидания", 3,
-                33, 0, 300, 100, 100, "S",(byte)(loc++)));
+                33, 0, 300, 100, 100, "S",loc++));
             paraList.Add(new ParaProperty("链路确认", "Confirm Link", "подтверждение ссылок", 1,
-                16, 0, 1, 1, 1, "", (byte)(loc++)));
+                16, 0, 1, 1, 1, "", loc++));
             paraList.Add(new ParaProperty("链路重发次数", "Link Retry Times", "число повторений цепи", 2,
-                32, 0, 15, 3, 3, "", (byte)(loc++)));
+                32, 0, 15, 3, 3, "", loc++));
             paraList.Add(new ParaProperty("链路超时", "Link Timeout", "время ожидания цепи", 3,
-                33, 0, 500, 200, 200, "S",(byte)(loc++)));
+                33, 0, 500, 200, 200, "S",loc++));
             paraList.Add(new ParaProperty("上传确认", "Upload Confirm", "подтверждение загрузки", 1,
-                16, 0, 1, 0, 0, "", (byte)(loc++)));
+                16, 0, 1, 0, 0, "", loc++));
             paraList.Add(new ParaProperty("上传超时", "Upload Timeout", "задержка загрузки", 3,
-                33, 0, 500, 20, 20, "S", (byte)(loc++)));
+                33, 0, 500, 20, 20, "S", loc++));
             paraList.Add(new ParaProperty("上传重发次数", "Upload Retry Times", "количество повторений", 2,
-                32, 2, 10, 3, 3, "", (byte)(loc++)));
+                32, 2, 10, 3, 3, "", loc++));
             paraList.Add(new ParaProperty("自动复归投退", "Auto Refresh", "Автообновление", 1,
-                16, 0, 1, 0, 0, "", (byte)(loc++)));
+                16, 0, 1, 0, 0, "", loc++));
             paraList.Add(new ParaProperty("自动复归时间", "Refresh time", "Время обновления", 2,
-                80, 0, 65535, 10, 10, "", (byte)(loc++)));
+                80, 0, 65535, 10, 10, "", loc++));
         }
     }
 }

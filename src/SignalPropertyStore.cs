@@ -201,20 +201,20 @@ namespace RWK151Tool
         {
             foreach (DotProperty item in paraList)
             {
-                grid.Rows[(int)item.Locx].Cells[0].Value = item.Locx + 1;      //序号
+                grid.Rows[item.Locx].Cells[0].Value = item.Locx + 1;      //序号
                 if (LanguageStore.isChinese())
                 {
-                    grid.Rows[(int)item.Locx].Cells[1].Value = item.CnParaName;      //名称
+                    grid.Rows[item.Locx].Cells[1].Value = item.CnParaName;      //名称
                 }
                 else if (LanguageStore.isEnglish())
                 {
-                    grid.Rows[(int)item.Locx].Cells[1].Value = item.EnParaName;
+                    grid.Rows[item.Locx].Cells[1].Value = item.EnParaName;
                 }
                 else
                 {
-                    grid.Rows[(int)item.Locx].Cells[1].Value = item.RuParaName;
+                    grid.Rows[item.Locx].Cells[1].Value = item.RuParaName;
                 }
-                grid.Rows[(int)item.Locx].Cells[2].Value = item.getShowType();      //信号量类型
+                grid.Rows[item.Locx].Cells[2].Value = item.getShowType();      //信号量类型
             }   
         }
         /// <summary>
