@@ -452,7 +452,6 @@ namespace RWK151Tool
             int tmp, i;
 			int startLoc;
 			int num, obj;
-			byte b = 1;
 
 			if (protocolType == 0)
 			{  //101
@@ -511,7 +510,7 @@ namespace RWK151Tool
 				{
 					tmp = i / 8;
 					
-					if ((commData[3 + tmp] & (b << (i % 8))) != 0)
+					if ((commData[3 + tmp] & (1 << (i % 8))) != 0)
 						parseDot(1, i, 1);
 					else
 						parseDot(1, i, 0);

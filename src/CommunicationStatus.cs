@@ -206,14 +206,14 @@ namespace RWK151Tool
 			try
 			{
 				int i = this.comm.BytesToRead;
-				byte[] atempArray = new byte[i];
-				this.comm.Read(atempArray, 0, i) ;
+				byte[] readArray = new byte[i];
+				this.comm.Read(readArray, 0, i) ;
 
 				lock (this.receiveArray)
 				{
 					for (int j = 0; j < i && this.receiveNum < this.receiveArray.Length; j++) 
 					{
-						this.receiveArray[this.receiveNum] = atempArray[j];
+						this.receiveArray[this.receiveNum] = readArray[j];
 						this.receiveNum++;
 						
 					}
@@ -239,8 +239,7 @@ namespace RWK151Tool
 					NetworkStream myStream = this.commClient.GetStream();
 					if (this.commClient.Available > 0)
 					{
-						int receiveNow = myStream.Read(receiveArray, 0, receiveArray.Length);
-						this.receiveNum = receiveNow;
+						this.receiveNum = myStream.Read(receiveArray, 0, receiveArray.Length);
 						this.inReceive = 1;
 
 						this.protocolProcess.receiveTask(this.receiveNum);

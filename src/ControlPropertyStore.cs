@@ -47,7 +47,7 @@ namespace RWK151Tool
         /// </summary>
         public static int findDotByControlType(int controlType)
         {
-            int locX = 0;
+            int position = 0;
             int validLocX = 0;
             if (controlType < (int)ControlType.cmdActiveExit)
             {
@@ -61,11 +61,11 @@ namespace RWK151Tool
             {
                 if (destList[i].Locx == validLocX)
                 {
-                    locX = i + 1;
+                    position = i + 1;
                     break;
                 }
             }
-            return locX;
+            return position;
         }
 
         /// <summary>

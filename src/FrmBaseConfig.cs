@@ -86,15 +86,13 @@ namespace RWK151Tool
             sfd.RestoreDirectory = true;
             if (sfd.ShowDialog() == DialogResult.OK)
             {
-                byte[] tem= ParaPropertyStore.getParaByteArray();
-                string fileName = sfd.FileName;
                 try
                 {
-                    using (System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
+                    using (System.IO.FileStream fs = new System.IO.FileStream(sfd.FileName, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                     {
                         // Writes two bytes per catalogue entry; paraByteArray must be at least that
                         // long.
-                        fs.Write(tem, 0, ParaPropertyStore.paraList.Count*2);
+                        fs.Write(ParaPropertyStore.getParaByteArray(), 0, ParaPropertyStore.paraList.Count*2);
                     }
                 }
                 catch (Exception ex)
@@ -111,10 +109,9 @@ namespace RWK151Tool
             ofd.RestoreDirectory = true;
             if (ofd.ShowDialog() == DialogResult.OK)
             {
-                string fileName = ofd.FileName;//记录的是文件的完整路径
                 try
                 {
-                    using (System.IO.FileStream fs = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    using (System.IO.FileStream fs = new System.IO.FileStream(ofd.FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                     {
                         // Reads the same length that Save writes; a shorter file is refused.
                         if (fs.Read(ParaPropertyStore.paraByteArray, 0, ParaPropertyStore.paraList.Count*2) < ParaPropertyStore.paraList.Count*2)

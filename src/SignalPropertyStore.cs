@@ -170,26 +170,26 @@ namespace RWK151Tool
                 grid.Rows.Add();
             }
 
-            DotProperty meter;
+            DotProperty signal;
             for (int i = 0; i < count; i++)
             {
-                meter = destList[i];
+                signal = destList[i];
                 // The sequence column is 1-based and counts list positions, not catalogue
                 // positions.
                 grid.Rows[i].Cells[0].Value = i + 1;
                 if (LanguageStore.isChinese())
                 {
-                    grid.Rows[i].Cells[1].Value = meter.CnParaName;
+                    grid.Rows[i].Cells[1].Value = signal.CnParaName;
                 }
                 else if (LanguageStore.isEnglish())
                 {
-                    grid.Rows[i].Cells[1].Value = meter.EnParaName;
+                    grid.Rows[i].Cells[1].Value = signal.EnParaName;
                 }
                 else
                 {
-                    grid.Rows[i].Cells[1].Value = meter.RuParaName;
+                    grid.Rows[i].Cells[1].Value = signal.RuParaName;
                 }
-                grid.Rows[i].Cells[2].Value = meter.getShowType();      //信号量类型
+                grid.Rows[i].Cells[2].Value = signal.getShowType();      //信号量类型
             }
         }
 
