@@ -1,7 +1,7 @@
 namespace RWK151Tool
 {
 	/// <summary>
-	/// Summary description for ComomnUtil.
+	/// Summary description for CommonUtil.
 	/// </summary>
 	class CommonUtil
 	{

@@ -75,7 +75,7 @@ namespace RWK151Tool
             }
         }
 
-        #region Form Event funcion
+        #region Form event function
         /// <summary>
         /// Captions are set at load time from LanguageStore, so the designer texts are replaced
         /// before the window is first shown.
@@ -108,7 +108,7 @@ namespace RWK151Tool
         }
         #endregion
 
-        #region Control event funcion
+        #region Control event function
         private void tvMain_NodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             // Only leaf children act on a double-click; the top-level group nodes and any node
