@@ -22,8 +22,7 @@ namespace RWK151Tool
         /// </summary>
         private void setTreeViewName(TreeNode tn)
         {
-            string sNodeName = tn.Name;
-            switch (sNodeName)
+            switch (tn.Name)
             {
                 case "channel":
                     {
